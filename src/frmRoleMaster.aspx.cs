@@ -223,10 +223,9 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
 
                             clsFunction fn = new clsFunction();
                             DateTime curDate = System.DateTime.Now;
-                            // The audit timestamp uses a two-digit year and a 12-hour clock with
-                            // no AM/PM marker. For example, 2:30 PM and 2:30 AM both give
-                            // "MM/dd/yy 02:30".
-                            string tempdate = curDate.ToString("MM/dd/yy hh:mm");
+                            // The audit timestamp uses a two-digit year and a 24-hour clock, so
+                            // 2:30 PM gives "MM/dd/yy 14:30".
+                            string tempdate = curDate.ToString("MM/dd/yy HH:mm");
                             fn.Insert_AuditData(Convert.ToInt32(Session["UserId"]), tempdate, (int)(clsFunction.eActionCategory.REC_DELETE), newRoleid, stroperation, (int)(clsFunction.eActionComment.EA_RECEIVED_DEL), "Received");
                         }
                         else
@@ -308,6 +307,7 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
 
         protected void btnSaveRole_Click(object sender, EventArgs e)
         {
+            fnSaveRole();
         }
 
         /// <summary>
@@ -346,7 +346,7 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
 
                     clsFunction fn = new clsFunction();
                     DateTime curDate = System.DateTime.Now;
-                    string tempdate = curDate.ToString("MM/dd/yy hh:mm");
+                    string tempdate = curDate.ToString("MM/dd/yy HH:mm");
                     fn.Insert_AuditData(Convert.ToInt32(Session["UserId"]), tempdate, (int)(clsFunction.eActionCategory.REC_NEW), newRoleid, stroperation, (int)(clsFunction.eActionComment.EA_RECEIVED_NEW), "Received");
 
                     pnlNewRole.Style.Add("display", "none");
@@ -428,7 +428,7 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
 
                     clsFunction fn = new clsFunction();
                     DateTime curDate = System.DateTime.Now;
-                    string tempdate = curDate.ToString("MM/dd/yy hh:mm");
+                    string tempdate = curDate.ToString("MM/dd/yy HH:mm");
                     fn.Insert_AuditData(Convert.ToInt32(Session["UserId"]), tempdate, (int)(clsFunction.eActionCategory.REC_UPDATE), newRoleid, stroperation, (int)(clsFunction.eActionComment.EA_RECEIVED_ED), "Received");
 
                     // The stored id is cleared only after a successful update, and the
