@@ -112,10 +112,7 @@ namespace DataAccessLayer
         {
             MySqlCommand command = new MySqlCommand(commandText, connection);
             command.CommandType = commandType;
-            if (Parameters != null)
-            {
-                command.Parameters.AddRange(Parameters);
-            }
+            command.Parameters.AddRange(Parameters);
             return command;
         }
     }
