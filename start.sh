@@ -4,7 +4,8 @@
 set -e
 cd "$(dirname "$0")"
 root=$(pwd)
-packages="mono-fastcgi-server4 libmono-system-web-extensions4.0-cil mono-mcs nginx mariadb-server"
+# The site's packages, and the tests' runner for Debian's own python3.
+packages="mono-fastcgi-server4 libmono-system-web-extensions4.0-cil mono-mcs nginx mariadb-server python3-pytest python3-requests"
 if ! dpkg -s $packages > /dev/null 2>&1; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y $packages
