@@ -112,8 +112,8 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                     {
                         // sortExp and sortDir are concatenated into a DataView sort string, so
                         // sortExp must be a column name that exists in the first result table.
-                        // Otherwise setting Sort throws, and the empty catch below leaves the grid
-                        // empty.
+                        // Otherwise setting Sort throws, and the catch below leaves the grid empty
+                        // with the no-records message.
                         dv.Sort = string.Format("{0} {1}", sortExp, sortDir);
                     }
                     gdvRoles.DataSource = dv;
@@ -133,6 +133,7 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
             }
             catch (Exception ex)
             {
+                lblMsg.Visible = true;
             }
             finally
             {
@@ -369,16 +370,21 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                 }
                 btnCancel.Style.Add("Display", "");
                 btnSaveRole.Style.Add("Display", "");
+                // The input boxes are cleared once the database has answered. After an error they
+                // keep the values typed, and the popup opens again with them.
+                txtRole.Text = string.Empty;
+                txtDescription.Text = string.Empty;
             }
             catch (Exception ex)
             {
+                strMessage = "Record Not Saved. ";
+                StrScript = "<script language=\"javascript\">alert('" + strMessage + "'); </script>";
+                ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "UserMessage", StrScript, false);
+                mdlPopupNewRole.Show();
             }
             finally
             {
-                // The input boxes are cleared whether the save succeeds or fails, so after a
-                // failure the user has to type the values again.
-                txtRole.Text = string.Empty;
-                txtDescription.Text = string.Empty;
+                dbobj.dbManager.Dispose();
             }
         }
 
@@ -449,14 +455,20 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                 }
                 btnUpdateCancel.Style.Add("Display", "");
                 btnUpdateRole.Style.Add("Display", "");
+                txtUpdateRole.Text = string.Empty;
+                txtUpdateDesc.Text = string.Empty;
             }
             catch (Exception ex)
             {
+                // The values typed stay in the popup, which opens again, and the remembered RoleId
+                // stays for the next try.
+                string StrScript = "<script language=\"javascript\">alert('Record Not Updated. '); </script>";
+                ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "UserMessage", StrScript, false);
+                mdlPopupUpdateRole.Show();
             }
             finally
             {
-                txtUpdateRole.Text = string.Empty;
-                txtUpdateDesc.Text = string.Empty;
+                dbobj.dbManager.Dispose();
             }
         }
 

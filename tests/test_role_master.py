@@ -113,6 +113,12 @@ def test_edit_fills_the_popup_and_updates_the_role():
     assert boxes == {"txtUpdateRole": "Administrator", "txtUpdateDesc": "Manages the roles"}
     assert "getElementById('pnlUpdateRole')" in page and "if (true)" in page
 
+    # A name longer than the column fails in the database: the user is told, and the popup opens
+    # again with what was typed.
+    page = post(session, page, {"txtUpdateRole": "R" * 51, "txtUpdateDesc": "All of it", "btnUpdateRole": "Update"})
+    assert alerts(page) == ["Record Not Updated. "]
+    assert 'value="' + "R" * 51 + '"' in page and "if (true)" in page
+
     page = post(session, page, {"txtUpdateRole": "Admins", "txtUpdateDesc": "All of it", "btnUpdateRole": "Update"})
     assert alerts(page) == ["Record Updated Successfully. "]
     assert list(rows(page)) == ["Admins"]
