@@ -462,7 +462,8 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
             {
                 // The values typed stay in the popup, which opens again, and the remembered RoleId
                 // stays for the next try.
-                string StrScript = "<script language=\"javascript\">alert('Record Not Updated. '); </script>";
+                string strMessage = "Record Not Updated. ";
+                string StrScript = "<script language=\"javascript\">alert('" + strMessage + "'); </script>";
                 ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "UserMessage", StrScript, false);
                 mdlPopupUpdateRole.Show();
             }
