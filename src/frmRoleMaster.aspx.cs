@@ -170,12 +170,12 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
         }
 
         /// <summary>
-        /// To Delete Role Moduleion
+        /// To Delete Selected Roles
         /// </summary>
         protected void btnDeleteRole_Click(object sender, EventArgs e)
         {
             CheckBox Chk;
-            int rowIndex = 0;
+            int RoleId = 0;
             string strRecord = "";
             string strMessage = string.Empty;
             string StrScript = string.Empty;
@@ -185,9 +185,8 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                 Chk = (CheckBox)gvRow.FindControl("Chk");
                 if (Chk.Checked)
                 {
-                    // The row's DataKeys value is the role id sent to the delete call. rowIndex
-                    // holds that id, not a grid row index.
-                    rowIndex = Convert.ToInt32(gdvRoles.DataKeys[gvRow.RowIndex].Value.ToString());
+                    // The row's DataKeys value is the role id sent to the delete call.
+                    RoleId = Convert.ToInt32(gdvRoles.DataKeys[gvRow.RowIndex].Value.ToString());
                     try
                     {
                         // code for deletion data
@@ -195,7 +194,7 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                         dbobj.dbManager.Open();
                         dbobj.dbManager.CreateParameters(7);
                         dbobj.dbManager.AddParameters(0, "@flag", 4, "Input", 0);
-                        dbobj.dbManager.AddParameters(1, "@RoleId", rowIndex, "Input", 0);
+                        dbobj.dbManager.AddParameters(1, "@RoleId", RoleId, "Input", 0);
                         dbobj.dbManager.AddParameters(2, "@RoleNm", "temp", "Input", 0);
                         dbobj.dbManager.AddParameters(3, "@RoleDescription", 0, "Input", 0);
                         dbobj.dbManager.AddParameters(4, "@ResultId", "inoutparam", "Output", 150);
