@@ -89,7 +89,6 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                 gdvRoles.DataSource = null;
                 gdvRoles.DataBind();
 
-                DataSet ds = new DataSet();
                 dbobj.dbManager.Open();
                 dbobj.dbManager.CreateParameters(7);
                 dbobj.dbManager.AddParameters(0, "@flag", 2, "Input", 0);
@@ -101,13 +100,12 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                 dbobj.dbManager.AddParameters(4, "@ResultId", "inoutparam", "Output", 150);
                 dbobj.dbManager.AddParameters(5, "@OutParaID", "inoutparam", "Output", 150);
                 dbobj.dbManager.AddParameters(6, "@OutParaTable", "inoutparam", "Output", 150);
-                ds = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbRoleMaster");
+                DataSet ds = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbRoleMaster");
                 if (ds.Tables.Count != 0)
                 {
                     if (ds.Tables[0].Rows.Count > 0)
                     {
-                    DataView dv = new DataView();
-                    dv = ds.Tables[0].DefaultView;
+                    DataView dv = ds.Tables[0].DefaultView;
                     if (sortExp != string.Empty)
                     {
                         // sortExp and sortDir are concatenated into a DataView sort string, so
@@ -186,7 +184,7 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                 if (Chk.Checked)
                 {
                     // The row's DataKeys value is the role id sent to the delete call.
-                    RoleId = Convert.ToInt32(gdvRoles.DataKeys[gvRow.RowIndex].Value.ToString());
+                    RoleId = Convert.ToInt32(gdvRoles.DataKeys[gvRow.RowIndex].Value);
                     try
                     {
                         // code for deletion data
@@ -207,14 +205,14 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                         if (dbobj.dbManager.Parameters[4].Value.ToString().Trim() == "0")
                         {
 
-                            if (Convert.ToString(dbobj.dbManager.Parameters[5].Value.ToString().Trim()) != "")
+                            if (dbobj.dbManager.Parameters[5].Value.ToString().Trim() != "")
                             {
                                 // newRoleid and stroperation are fields, so if the procedure
                                 // returns empty outputs for this row, the audit entry reuses the
                                 // values from the previous deleted row.
-                                newRoleid = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[5].Value.ToString().Trim()));
+                                newRoleid = Convert.ToInt32(dbobj.dbManager.Parameters[5].Value.ToString().Trim());
                             }
-                            if (Convert.ToString(dbobj.dbManager.Parameters[6].Value.ToString().Trim()) != "")
+                            if (dbobj.dbManager.Parameters[6].Value.ToString().Trim() != "")
                             {
                                 stroperation = dbobj.dbManager.Parameters[6].Value.ToString().Trim();
                             }
@@ -222,10 +220,9 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                             // audit data
 
                             clsFunction fn = new clsFunction();
-                            DateTime curDate = System.DateTime.Now;
                             // The audit timestamp uses a two-digit year and a 24-hour clock, so
                             // 2:30 PM gives "MM/dd/yy 14:30".
-                            string tempdate = curDate.ToString("MM/dd/yy HH:mm");
+                            string tempdate = DateTime.Now.ToString("MM/dd/yy HH:mm");
                             fn.Insert_AuditData(Convert.ToInt32(Session["UserId"]), tempdate, (int)(clsFunction.eActionCategory.REC_DELETE), newRoleid, stroperation, (int)(clsFunction.eActionComment.EA_RECEIVED_DEL), "Received");
                         }
                         else
@@ -274,7 +271,6 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
         {
             try
             {
-                DataSet ds = new DataSet();
                 dbobj.dbManager.Open();
                 dbobj.dbManager.CreateParameters(7);
                 dbobj.dbManager.AddParameters(0, "@flag", 3, "Input", 0);
@@ -284,7 +280,7 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                 dbobj.dbManager.AddParameters(4, "@ResultId", "inoutparam", "Output", 150);
                 dbobj.dbManager.AddParameters(5, "@OutParaID", "inoutparam", "Output", 150);
                 dbobj.dbManager.AddParameters(6, "@OutParaTable", "inoutparam", "Output", 150);
-                ds = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbRoleMaster");
+                DataSet ds = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbRoleMaster");
 
                 if (ds.Tables.Count != 0)
                 {
@@ -334,19 +330,18 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                 // message.
                 if (dbobj.dbManager.Parameters[4].Value.ToString().Trim() == "1")
                 {
-                    if (Convert.ToString(dbobj.dbManager.Parameters[5].Value.ToString().Trim()) != "")
+                    if (dbobj.dbManager.Parameters[5].Value.ToString().Trim() != "")
                     {
-                        newRoleid = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[5].Value.ToString().Trim()));
+                        newRoleid = Convert.ToInt32(dbobj.dbManager.Parameters[5].Value.ToString().Trim());
                     }
-                    if (Convert.ToString(dbobj.dbManager.Parameters[6].Value.ToString().Trim()) != "")
+                    if (dbobj.dbManager.Parameters[6].Value.ToString().Trim() != "")
                     {
                         stroperation = dbobj.dbManager.Parameters[6].Value.ToString().Trim();
                     }
                     // audit data
 
                     clsFunction fn = new clsFunction();
-                    DateTime curDate = System.DateTime.Now;
-                    string tempdate = curDate.ToString("MM/dd/yy HH:mm");
+                    string tempdate = DateTime.Now.ToString("MM/dd/yy HH:mm");
                     fn.Insert_AuditData(Convert.ToInt32(Session["UserId"]), tempdate, (int)(clsFunction.eActionCategory.REC_NEW), newRoleid, stroperation, (int)(clsFunction.eActionComment.EA_RECEIVED_NEW), "Received");
 
                     pnlNewRole.Style.Add("display", "none");
@@ -420,11 +415,11 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
 
                 if (dbobj.dbManager.Parameters[4].Value.ToString().Trim() == "1")
                 {
-                    if (Convert.ToString(dbobj.dbManager.Parameters[5].Value.ToString().Trim()) != "")
+                    if (dbobj.dbManager.Parameters[5].Value.ToString().Trim() != "")
                     {
-                        newRoleid = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[5].Value.ToString().Trim()));
+                        newRoleid = Convert.ToInt32(dbobj.dbManager.Parameters[5].Value.ToString().Trim());
                     }
-                    if (Convert.ToString(dbobj.dbManager.Parameters[6].Value.ToString().Trim()) != "")
+                    if (dbobj.dbManager.Parameters[6].Value.ToString().Trim() != "")
                     {
                         stroperation = dbobj.dbManager.Parameters[6].Value.ToString().Trim();
                     }
@@ -432,8 +427,7 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
                     // audit data
 
                     clsFunction fn = new clsFunction();
-                    DateTime curDate = System.DateTime.Now;
-                    string tempdate = curDate.ToString("MM/dd/yy HH:mm");
+                    string tempdate = DateTime.Now.ToString("MM/dd/yy HH:mm");
                     fn.Insert_AuditData(Convert.ToInt32(Session["UserId"]), tempdate, (int)(clsFunction.eActionCategory.REC_UPDATE), newRoleid, stroperation, (int)(clsFunction.eActionComment.EA_RECEIVED_ED), "Received");
 
                     // The stored id is cleared only after a successful update, and the
@@ -479,7 +473,7 @@ public class MasterForms_frmRoleMaster : System.Web.UI.Page
         {
             // The "View" command opens the edit popup. CommandArgument must be the numeric role
             // id, which is kept in ViewState for the later update.
-            if (e.CommandName.ToString().Trim() == "View")
+            if (e.CommandName.Trim() == "View")
             {
                 int RoleId = Convert.ToInt32(e.CommandArgument);
                 this.ViewState["RoleId"] = Convert.ToString(RoleId);
